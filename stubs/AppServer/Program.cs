@@ -10,7 +10,8 @@ using KGnModulBD.ServiceReference;
 
 namespace AppServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Under Mono only with IncludeExceptionDetailInFaults does a FaultException's own text reach the client.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KGnModulService : IKGnModulWCF
     {
         /// <summary>
