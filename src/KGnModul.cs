@@ -398,14 +398,13 @@ namespace KGnModulBD
             }
             catch (CommunicationException e)
             {
-                // A lost connection or timeout is reported through the return value 0 and the
-                // error text, not as an exception; InicializaServer treats 0 as a successful
-                // login.
+                // A lost connection or timeout is reported as a failed login: the return value 1
+                // and the error text, not an exception.
                 p_data_out = 0;
 
                 p_txtError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
@@ -413,7 +412,7 @@ namespace KGnModulBD
 
                 p_txtError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KGnModulBD;
 using Xunit;
@@ -47,6 +49,163 @@ namespace KGnModulBD.Tests
 
             Assert.Equal(0, Login("secreta", out dataOut, out error));
             Assert.Equal(new object[] { "ana" }, (object[])dataOut);
+        }
+
+        void Login()
+        {
+            object dataOut;
+            string error;
+            Assert.Equal(0, Login("secreta", out dataOut, out error));
+        }
+
+        void RestartServer()
+        {
+            host.Close();
+            host = AppServer.Program.Open(address);
+        }
+
+        [Fact]
+        public void Calls_BeforeLogin_EndInTheServersFault()
+        {
+            var e = Assert.Throws<COMException>(() => modul.BuscarFechaServidor());
+            Assert.Equal("Debe iniciar sesion antes de llamar a BuscarFechaServidor", e.Message);
+        }
+
+        [Fact]
+        public void Generic_SendsItemsAfterUserAndCompany_AndDBNullAsEmptyString()
+        {
+            Login();
+            modul.AsignaEmpresa(new object[] { "EMP01" });
+            object dataOut;
+            Assert.Equal(2, modul.Generic(new object[] { "uno", 2 }, out dataOut));
+            Assert.Equal(new object[] { "ana", "EMP01", "uno", 2 }, (object[])dataOut);
+
+            Assert.Equal(1, modul.Generic(DBNull.Value, out dataOut));
+            Assert.Equal(new object[] { "ana", "EMP01", "" }, (object[])dataOut);
+        }
+
+        [Fact]
+        public void BuscarFechaServidor_ReturnsTheServersClock()
+        {
+            Login();
+            Assert.InRange(modul.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        }
+
+        [Fact]
+        public void ActualizarSalidas_ReachesTheServer()
+        {
+            Login();
+            var console = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                modul.ActualizarSalidas("NMCONTRA");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("NMCONTRA", written.ToString());
+        }
+
+        [Fact]
+        public void BuscarPathProgramaArreglo_ReturnsOnePathPerProgram()
+        {
+            Login();
+            object dataOut;
+            modul.BuscarPathProgramaArreglo(new object[] { "NMCONTRA", "NMLIQUID" }, "", "U", "ana", out dataOut);
+            Assert.Equal(new object[] { "NMCONTRA.exe", "NMLIQUID.exe" }, (object[])dataOut);
+        }
+
+        [Fact]
+        public void GenerarRMT_ReturnsTheCount_AndRefusesANonArray()
+        {
+            Login();
+            Assert.Equal(3, modul.GenerarRMT(new object[] { 1, 2, 3 }));
+            Assert.Throws<COMException>(() => modul.GenerarRMT("1"));
+        }
+
+        [Fact]
+        public void EjecutarSQL_ReturnsTheData_OrOneWithTheServersText()
+        {
+            Login();
+            object dataOut;
+            string error;
+            Assert.Equal(0, modul.EjecutarSQL(new object[] { "SELECT 1", 7 }, out dataOut, out error));
+            Assert.Equal(new object[] { "SELECT 1", 7 }, (object[])dataOut);
+
+            Assert.Equal(1, modul.EjecutarSQL(new object[] { "" }, out dataOut, out error));
+            Assert.Equal("La sentencia SQL esta vacia", error);
+        }
+
+        [Fact]
+        public void AS_ApplyUpdates_GetRecords_GetProviderNames_ShareAProvider()
+        {
+            Login();
+            object ownerData = "";
+            int errorCount;
+            Assert.Equal(DBNull.Value, modul.AS_ApplyUpdates("dspClientes", new byte[] { 1, 2, 3 }, 0, out errorCount, ref ownerData));
+            Assert.Equal(0, errorCount);
+
+            object parameters = 5;
+            int recsOut;
+            Assert.Equal(new byte[] { 1, 2, 3 }, modul.AS_GetRecords("dspClientes", -1, out recsOut, 0, null, ref parameters, ref ownerData));
+            Assert.Equal(1, recsOut);
+            Assert.Equal("", parameters);
+
+            Assert.Contains("dspClientes", ((string)modul.AS_GetProviderNames()).Split(','));
+        }
+
+        [Fact]
+        public void AS_DataRequest_SendsTheItems_AndDBNullAsEmptyString()
+        {
+            Login();
+            Assert.Equal("a,1", modul.AS_DataRequest("dspClientes", new object[] { "a", 1 }));
+            Assert.Equal("", modul.AS_DataRequest("dspClientes", DBNull.Value));
+        }
+
+        [Fact]
+        public void AS_GetParams_RowRequest_Execute_ReturnWhatTheServerSends()
+        {
+            Login();
+            object ownerData = "datos";
+            Assert.Equal("datos", modul.AS_GetParams("dspClientes", ref ownerData));
+            Assert.Equal("fila", modul.AS_RowRequest("dspClientes", "fila", 0, ref ownerData));
+
+            object parameters = "";
+            modul.AS_Execute("dspClientes", "UPDATE clientes", ref parameters, ref ownerData);
+            Assert.Equal("UPDATE clientes", ownerData);
+        }
+
+        [Fact]
+        public void Calls_AfterDispose_EndInACOMException()
+        {
+            Login();
+            modul.Dispose();
+            Assert.Throws<COMException>(() => modul.BuscarFechaServidor());
+        }
+
+        [Fact]
+        public void EjecutarSQL_AfterALostSession_ReconnectsAndLogsInAgain()
+        {
+            Login();
+            RestartServer();
+            object dataOut;
+            string error;
+            Assert.Equal(0, modul.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+            Assert.Equal(new object[] { "SELECT 1" }, (object[])dataOut);
+        }
+
+        [Fact]
+        public void ProgramLogin_OnALostSession_ReturnsOneWithTheError()
+        {
+            Login();
+            RestartServer();
+            object dataOut;
+            string error;
+            Assert.Equal(1, Login("secreta", out dataOut, out error));
+            Assert.NotEmpty(error);
         }
     }
 }
