@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KGnModulBD;
 using Xunit;
 
 namespace KGnModulBD.Tests
@@ -39,18 +38,6 @@ namespace KGnModulBD.Tests
             return modul.ProgramLogin(new object[] { "ana", password }, out dataOut, out error);
         }
 
-        [Fact]
-        public void ProgramLogin_ReturnsUser_OrOneWithTheServersText()
-        {
-            object dataOut;
-            string error;
-            Assert.Equal(1, Login("", out dataOut, out error));
-            Assert.Equal("Usuario y clave son obligatorios", error);
-
-            Assert.Equal(0, Login("secreta", out dataOut, out error));
-            Assert.Equal(new object[] { "ana" }, (object[])dataOut);
-        }
-
         void Login()
         {
             object dataOut;
@@ -62,6 +49,18 @@ namespace KGnModulBD.Tests
         {
             host.Close();
             host = AppServer.Program.Open(address);
+        }
+
+        [Fact]
+        public void ProgramLogin_ReturnsUser_OrOneWithTheServersText()
+        {
+            object dataOut;
+            string error;
+            Assert.Equal(1, Login("", out dataOut, out error));
+            Assert.Equal("Usuario y clave son obligatorios", error);
+
+            Assert.Equal(0, Login("secreta", out dataOut, out error));
+            Assert.Equal(new object[] { "ana" }, (object[])dataOut);
         }
 
         [Fact]
