@@ -24,7 +24,7 @@ namespace KGnModulBD
     public class KGnModul : IKGnModul, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every Set_Appserver call; the old channel is not closed there.
+        /// Replaced on every Set_Appserver call; the old channel is aborted there.
         /// </summary>
         ServiceReference.IKGnModulWCF com;
         /// <summary>
@@ -85,7 +85,9 @@ namespace KGnModulBD
             g_valueB = valueB;
 
             // Each call opens a new channel, so the session state of the previous one, including
-            // its login, is not carried over.
+            // its login, is not carried over; the old channel, often faulted, is aborted.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKGnModulWCF>(valueA, valueB).Channel;
         }
 
@@ -137,13 +139,12 @@ namespace KGnModulBD
                 var aux = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return aux == null ? DBNull.Value : aux;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                // TimeoutException is not a CommunicationException, so it needs its own
-                // reconnect-and-retry branch.
+                // TimeoutException is not a CommunicationException, so it needs its own branch: it
+                // reconnects but does not send the delta again, as the server may have applied it.
                 InicializaServer();
-                var aux = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return aux == null ? DBNull.Value : aux;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -178,9 +179,8 @@ namespace KGnModulBD
             {
                 var aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param,
                                         ref OwnerData);
-                // Params is cleared after the call, so any values the server sends back in param
-                // are not returned to the caller.
-                Params = "";
+                // Values the server sends back in param are returned to the caller.
+                Params = param;
                 return aux;
             }
             catch (FaultException e)
@@ -192,7 +192,7 @@ namespace KGnModulBD
                 InicializaServer();
                 var aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param,
                                         ref OwnerData);
-                Params = "";
+                Params = param;
                 return aux;
             }
             catch (TimeoutException)
@@ -200,7 +200,7 @@ namespace KGnModulBD
                 InicializaServer();
                 var aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param,
                                         ref OwnerData);
-                Params = "";
+                Params = param;
                 return aux;
             }
             catch (Exception e)
@@ -636,16 +636,12 @@ namespace KGnModulBD
                 pDataOUT = pDataOUT_;
                 return a;
             }
-            catch (TimeoutException )
+            catch (TimeoutException e)
             {
-                // Retried once after a timeout as well, so a statement that already ran on the
-                // server before the timeout may run a second time.
+                // After a timeout it reconnects but does not send the statement again, as it may
+                // already have run on the server.
                 InicializaServer();
-                object[] data_in = (object[])pDataIN;
-                object[] pDataOUT_;
-                Int32 a = com.EjecutarSQL(data_in, out pDataOUT_, out pStError);
-                pDataOUT = pDataOUT_;
-                return a;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

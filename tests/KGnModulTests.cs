@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
 using Xunit;
 
 namespace KGnModulBD.Tests
@@ -49,6 +55,50 @@ namespace KGnModulBD.Tests
         {
             host.Close();
             host = AppServer.Program.Open(address);
+        }
+
+        /// <summary>
+        /// Serves the stand-in again with every reply held back for 1.5 s, joins it anew and logs in,
+        /// then gives the channel a 1 s timeout, so each later call times out after the server ran it.
+        /// </summary>
+        SlowReplies TimeOutAfterTheServerRuns()
+        {
+            host.Close();
+            host = new ServiceHost(typeof(AppServer.KGnModulService));
+            var replies = new SlowReplies();
+            host.AddServiceEndpoint(typeof(ServiceReference.IKGnModulWCF), new NetTcpBinding(SecurityMode.None), address).EndpointBehaviors.Add(replies);
+            host.Open();
+            modul.Set_Appserver(address, "");
+            Login();
+            var channel = (IContextChannel)typeof(KGnModul).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(modul);
+            channel.OperationTimeout = TimeSpan.FromSeconds(1);
+            return replies;
+        }
+
+        class SlowReplies : IEndpointBehavior, IDispatchMessageInspector
+        {
+            public readonly List<string> Actions = new List<string>();
+
+            public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+            {
+                lock (Actions)
+                    Actions.Add(request.Headers.Action);
+                return null;
+            }
+
+            public void BeforeSendReply(ref Message reply, object correlationState)
+            {
+                Thread.Sleep(1500);
+            }
+
+            public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+            {
+                endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
+            }
+
+            public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters) { }
+            public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime) { }
+            public void Validate(ServiceEndpoint endpoint) { }
         }
 
         [Fact]
@@ -139,6 +189,16 @@ namespace KGnModulBD.Tests
         }
 
         [Fact]
+        public void EjecutarSQL_AfterATimeout_IsNotSentAgain()
+        {
+            var replies = TimeOutAfterTheServerRuns();
+            object dataOut;
+            string error;
+            Assert.Throws<COMException>(() => modul.EjecutarSQL(new object[] { "INSERT INTO salidas VALUES (1)" }, out dataOut, out error));
+            Assert.Single(replies.Actions, action => action.EndsWith("/EjecutarSQL"));
+        }
+
+        [Fact]
         public void AS_ApplyUpdates_GetRecords_GetProviderNames_ShareAProvider()
         {
             Login();
@@ -151,9 +211,19 @@ namespace KGnModulBD.Tests
             int recsOut;
             Assert.Equal(new byte[] { 1, 2, 3 }, modul.AS_GetRecords("dspClientes", -1, out recsOut, 0, null, ref parameters, ref ownerData));
             Assert.Equal(1, recsOut);
-            Assert.Equal("", parameters);
+            Assert.Equal(new object[] { 5 }, (object[])parameters);
 
             Assert.Contains("dspClientes", ((string)modul.AS_GetProviderNames()).Split(','));
+        }
+
+        [Fact]
+        public void AS_ApplyUpdates_AfterATimeout_IsNotSentAgain()
+        {
+            var replies = TimeOutAfterTheServerRuns();
+            object ownerData = "";
+            int errorCount;
+            Assert.Throws<COMException>(() => modul.AS_ApplyUpdates("dspClientes", new byte[] { 1 }, 0, out errorCount, ref ownerData));
+            Assert.Single(replies.Actions, action => action.EndsWith("/AS_ApplyUpdates"));
         }
 
         [Fact]
@@ -186,14 +256,14 @@ namespace KGnModulBD.Tests
         }
 
         [Fact]
-        public void EjecutarSQL_AfterALostSession_ReconnectsAndLogsInAgain()
+        public void AS_GetRecords_AfterALostSession_ReconnectsAndLogsInAgain()
         {
             Login();
             RestartServer();
-            object dataOut;
-            string error;
-            Assert.Equal(0, modul.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
-            Assert.Equal(new object[] { "SELECT 1" }, (object[])dataOut);
+            object parameters = 5, ownerData = "";
+            int recsOut;
+            Assert.Null(modul.AS_GetRecords("dspSinDatos", -1, out recsOut, 0, null, ref parameters, ref ownerData));
+            Assert.Equal(1, recsOut);
         }
 
         [Fact]
