@@ -585,10 +585,10 @@ namespace KGnModulBD
         {
             try
             {
-                object[] pDataOne = (object[])pDataIN;
+                object[] data_in = (object[])pDataIN;
                 // Sets the company for the session on the current channel; after a reconnect this
                 // is not sent again.
-                com.AsignaEmpresa(pDataOne);
+                com.AsignaEmpresa(data_in);
                 return;
 
             }
@@ -631,9 +631,9 @@ namespace KGnModulBD
                 // block is out of scope here.
                 InicializaServer();
                 object[] data_in = (object[])pDataIN;
-                object[] pDataOUT_;
-                Int32 a = com.EjecutarSQL(data_in,out pDataOUT_, out pStError);
-                pDataOUT = pDataOUT_;
+                object[] data_out;
+                Int32 a = com.EjecutarSQL(data_in,out data_out, out pStError);
+                pDataOUT = data_out;
                 return a;
             }
             catch (TimeoutException e)
