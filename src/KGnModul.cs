@@ -558,8 +558,7 @@ namespace KGnModulBD
                 // Any input that is not an object[] fails this cast and is reported through the
                 // general catch.
                 object[] pDataEn = (object[])pDataIN;
-                var retorno=com.GenerarRMT(pDataEn);
-                return retorno;
+                return com.GenerarRMT(pDataEn);
             }
             catch (FaultException e)
             {
@@ -589,7 +588,6 @@ namespace KGnModulBD
                 // Sets the company for the session on the current channel; after a reconnect this
                 // is not sent again.
                 com.AsignaEmpresa(data_in);
-                return;
 
             }
             catch (FaultException e)
